@@ -30,19 +30,20 @@ namespace cynoTor
                 try
                 {
                     WebClient webClient = new WebClient();
+                    webClient.Encoding = System.Text.Encoding.UTF8;
 
                     // TLS-1.2 e zadygytelen za cyialata komynikaciq
                     System.Net.ServicePointManager.SecurityProtocol = System.Net.SecurityProtocolType.Tls12;
 
                     // versiqta koqto e nalici na servera
-                    newVersion = new StreamReader(webClient.OpenRead("https://downloads.example/_Code/UserFiles/Files/verS/verS.txt")).ReadToEnd();
-                    strUrl = "https://downloads.example/_Code/UserFiles/Files/cynoTorInstall_S_v" + newVersion + ".zip";
+                    newVersion = RemoveSpecialCharacters(webClient.DownloadString(UrlVer + "verS/verS.txt"));
+                    strUrl = UrlVer + "cynoTorInstall_S_v" + newVersion + ".zip";
                     zipFName = "cynoTorInstall_S_v" + newVersion + ".zip";
                     ver2 = new Version(newVersion);
 
                     // inpormaciq za do sega izpolzvanata versiq
                     FileVersionInfo version = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
-                    changeLog = new StreamReader(webClient.OpenRead("https://downloads.example/_Code/UserFiles/Files/verS/verch.txt")).ReadToEnd();
+                    changeLog = webClient.DownloadString(UrlVer + "verS/verch.txt");
                     ver1 = new Version(version.ProductVersion);
 
                 }
