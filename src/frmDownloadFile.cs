@@ -13,10 +13,11 @@ namespace cynoTor
         public string urlZipFile;
         public string zipFName;
         ProgressBar progressBar = new ProgressBar() { Dock = DockStyle.Fill };
+        string zipPath => Path.Combine(Path.GetTempPath(), zipFName);
 
         public frmDownloadFile()
         {
-            Text = "Изтегляне на cynoTor";
+            Text = "cynoTor";
             ClientSize = new System.Drawing.Size(300, 30);
             Controls.Add(progressBar);
         }
@@ -27,19 +28,19 @@ namespace cynoTor
             WebClient webClient = new WebClient();
             webClient.DownloadProgressChanged += (s, ev) => progressBar.Value = ev.ProgressPercentage;
             webClient.DownloadFileCompleted += webClient_DownloadFileCompleted;
-            webClient.DownloadFileAsync(new Uri(urlZipFile), Path.Combine(Path.GetTempPath(), zipFName));
+            webClient.DownloadFileAsync(new Uri(urlZipFile), zipPath);
         }
 
         void webClient_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             if (e.Error != null)
             {
-                MessageBox.Show(string.Format("Проблем при изтегляне на версията!{0}{1}", Environment.NewLine, e.Error.Message), "Грешка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(string.Format("Проблем при изтегляне!{0}{1}", Environment.NewLine, e.Error.Message), "Грешка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             else
             {
-                string dir = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(zipFName));
-                using (ZipFile zip = ZipFile.Read(Path.Combine(Path.GetTempPath(), zipFName)))
+                string dir = Path.ChangeExtension(zipPath, null);
+                using (ZipFile zip = ZipFile.Read(zipPath))
                 {
                     zip.ExtractAll(dir, ExtractExistingFileAction.OverwriteSilently);
                 }
