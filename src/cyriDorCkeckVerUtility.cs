@@ -68,7 +68,7 @@ namespace cynoTor
 
 
             }
-            catch (WebException webEx)
+            catch (Exception webEx)
             {
                 if (ShowSml)
                 {

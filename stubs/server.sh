@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Stand-in update server: zips the stand-in installer setup.cs, serves this folder on 127.0.0.1.
+# Stand-in update server: zips the stand-in installer setup.cs, serves this folder.
 set -e
 cd "$(dirname "$0")"
 mkdir -p build

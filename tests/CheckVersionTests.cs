@@ -14,6 +14,7 @@ namespace cynoTor
         [InlineData("2.0.0.0", true, "Update cynoTor?")]
         [InlineData("2.0.0.0", false, "Update cynoTor?Грешка!")]
         [InlineData("1.0.0.0", false, "cynoTor?")]
+        [InlineData("2.0-beta", false, "Грешка!")]
         [InlineData(null, false, "Грешка!")]
         public void CheckVersion(string version, bool withZip, string titles)
         {
