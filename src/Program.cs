@@ -7,7 +7,7 @@ namespace cynoTor
         [STAThread]
         static void Main(string[] args)
         {
-            cyriDorCkeckVerUtility.CheckVersion(args.Length > 0 ? args[0] : "https://downloads.example/_Code/UserFiles/Files/", true);
+            cyriDorCheckVerUtility.CheckVersion(args.Length > 0 ? args[0] : "https://downloads.example/_Code/UserFiles/Files/", true);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace cynoTor
                 }
             };
             timer.Start();
-            cyriDorCkeckVerUtility.CheckVersion(new Uri(server).AbsoluteUri + "/", true);
+            cyriDorCheckVerUtility.CheckVersion(new Uri(server).AbsoluteUri + "/", true);
             timer.Dispose();
             Assert.Equal(titles, shown);
             for (int i = 0; withZip && i < 300 && !File.Exists(mark); i++)

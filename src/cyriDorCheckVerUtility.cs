@@ -8,7 +8,7 @@ using System.IO;
 
 namespace cynoTor
 {
-    class cyriDorCkeckVerUtility
+    class cyriDorCheckVerUtility
     {
         public static string RemoveSpecialCharacters(string str)
         {
