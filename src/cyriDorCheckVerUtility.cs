@@ -68,11 +68,11 @@ namespace cynoTor
 
 
             }
-            catch (Exception webEx)
+            catch (Exception ex)
             {
                 if (ShowSml)
                 {
-                    MessageBox.Show(string.Format("Проблем при проверка на версията!{0}{1}", Environment.NewLine, webEx.Message), "Грешка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(string.Format("Проблем при проверка на версията!{0}{1}", Environment.NewLine, ex.Message), "Грешка!", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
